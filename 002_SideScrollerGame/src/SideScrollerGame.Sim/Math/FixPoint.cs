@@ -73,6 +73,21 @@ namespace SideScrollerGame.Sim.Math
         /// <summary> Arctangent in an integer lookup table for 0 - 65536 </summary>
         static short[] s_AtanTable;
 
+        static FixPoint16()
+        {
+            s_CosTable = new int[c_FractionMask + 1];
+            for (var i = 0; i < s_CosTable.Length; ++i)
+                s_CosTable[i] = FromDouble(System.Math.Cos(i * c_Divisor * math.TwoPi)).m_Value;
+
+            s_AsinTable = new short[c_FractionMask + 2];
+            s_AtanTable = new short[c_FractionMask + 2];
+            for (var i = 0; i < s_AsinTable.Length; ++i)
+            {
+                s_AsinTable[i] = (short)AngleFromRadian(System.Math.Asin(i * c_Divisor)).m_Value;
+                s_AtanTable[i] = (short)AngleFromRadian(System.Math.Atan(i * c_Divisor)).m_Value;
+            }
+        }
+
         #region Constructors
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public FixPoint16(FixPoint16 other)
