@@ -277,6 +277,7 @@ public sealed class FixPointNumberTests
         Assert.Equal(a, product / a);
         Assert.Equal(new FixPoint16Long(-450_000_000L), -product / 2);
         Assert.Equal(new FixPoint16Long(5), FixPoint16Long.Length(3, -4));
+        Assert.Equal(new FixPoint16Long(100_000), FixPoint16Long.Length(60_000, -80_000));
         Assert.Equal(-3L, FixPoint16Long.Round(new FixPoint16Long(-2.5)).ToLong());
         Assert.Equal(-3L, FixPoint16Long.Floor((FixPoint16Long)(-2.25f)).ToLong());
         Assert.Equal(-2L, FixPoint16Long.Ceil(new FixPoint16Long(-2.25)).ToLong());

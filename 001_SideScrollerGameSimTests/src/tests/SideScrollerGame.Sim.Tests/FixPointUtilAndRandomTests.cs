@@ -61,6 +61,10 @@ public sealed class FixPointUtilAndRandomTests
             Assert.Equal(roll, second.Next(1, 7));
             Assert.InRange(roll, 1, 6);
 
+            var below = first.Next(-6, 0);
+            Assert.Equal(below, second.Next(-6, 0));
+            Assert.InRange(below, -6, -1);
+
             var value = first.Next(10u, 20u);
             Assert.Equal(value, second.Next(10u, 20u));
             Assert.InRange(value, 10u, 19u);
@@ -78,6 +82,7 @@ public sealed class FixPointUtilAndRandomTests
             Assert.Equal(first.Next(5ul), second.Next(5ul));
             Assert.Equal(first.NextSingle(), second.NextSingle());
         }
+        Assert.InRange(first.Next(int.MinValue, 0), int.MinValue, -1);
         Assert.NotEqual(new SIntRandom(42).Next(), new SIntRandom(43).Next());
     }
 

@@ -219,7 +219,7 @@ namespace SideScrollerGame.Sim.Math
         /// Parses a decimal string into a rational number of ints.
         /// </summary>
         /// <param name="number">String containing decimal number in format [+/-]D.DDD....DDD[{e/E}[+/-]DD[D]].</param>
-        /// <param name="numerator">Exact mantissa numerator.</param>
+        /// <param name="numerator">Exact mantissa numerator, cut toward zero past 18 decimals.</param>
         /// <param name="denominator">Exact mantissa denominator.</param>
         /// <exception cref="FormatException">When the format of the string is invalid.</exception>
         public static void Parse(ReadOnlySpan<char> number, out long numerator, out long denominator)
@@ -344,7 +344,10 @@ namespace SideScrollerGame.Sim.Math
             numerator = isMantissaNegative ? -numerator : numerator;
             denominator = 1;
             for (var j = 0; j < decimals; ++j)
-                denominator *= 10;
+                if (denominator < 1_000_000_000_000_000_000L)
+                    denominator *= 10;
+                else
+                    numerator /= 10;
         }
         #endregion Construction helper methods
 

@@ -147,7 +147,7 @@ namespace SideScrollerGame.Sim.Math
 
     public override bool Equals(object obj)
     {
-      if (obj == null)
+      if (!(obj is FixPoint16Long))
       {
         return false;
       }
@@ -357,16 +357,16 @@ namespace SideScrollerGame.Sim.Math
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.AggressiveInlining)]
     public static FixPoint16Long Length(FixPoint16Long a, FixPoint16Long b)
     {
-      long _a = a.m_Value * a.m_Value;
-      long _b = b.m_Value * b.m_Value;
+      Int128 _a = (Int128)a.m_Value * a.m_Value;
+      Int128 _b = (Int128)b.m_Value * b.m_Value;
 
-      long _length = _a + _b;
+      Int128 _length = _a + _b;
       if (_length < 0)
       {
         throw new ArithmeticException($"Length squared out of range: {_length}");
       }
 
-      return new FixPoint16Long { m_Value = IntMath.Sqrt(_length) };
+      return new FixPoint16Long { m_Value = checked((long)System.Math.Sqrt((double)_length)) };
     }
   }
 }

@@ -72,13 +72,13 @@ namespace SideScrollerGame.Sim.Math {
         }
 
         public int Next(int lowerLimit, int upperLimit) {
-            if (upperLimit == 0) {
+            if (upperLimit == 0 && lowerLimit >= 0) {
                 return 0;
             } else if (lowerLimit == upperLimit) {
                 return lowerLimit;
             }
 
-            return lowerLimit + (int)(Next() % (uint)((upperLimit - lowerLimit) & int.MaxValue));
+            return lowerLimit + (int)(Next() % (uint)(upperLimit - lowerLimit));
         }
 
         public double NextDouble() {
