@@ -18,9 +18,9 @@ namespace SideScrollerGame.Sim.Math {
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public SFixPointVector3(int x, int y, int z) {
-            m_X = (FixPoint16)x;
-            m_Y = (FixPoint16)y;
-            m_Z = (FixPoint16)z;
+            m_X = x;
+            m_Y = y;
+            m_Z = z;
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -78,9 +78,7 @@ namespace SideScrollerGame.Sim.Math {
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public override bool Equals(object obj) {
-            if (obj is SFixPointVector3) {
-                var other = (SFixPointVector3)obj;
-
+            if (obj is SFixPointVector3 other) {
                 return Equals(other);
             }
 
@@ -125,14 +123,10 @@ namespace SideScrollerGame.Sim.Math {
         public SFixPointVector3 Normalized {
             [MethodImpl(MethodImplOptions.AggressiveInlining)]
             get {
-                var num = Length();
+                var length = Length();
 
-                if (!num.IsZero()) {
-                    SFixPointVector3 result;
-
-                    result = new SFixPointVector3(this.m_X / num, this.m_Y / num, this.m_Z / num);
-
-                    return result;
+                if (!length.IsZero()) {
+                    return new SFixPointVector3(this.m_X / length, this.m_Y / length, this.m_Z / length);
                 }
                 throw new InvalidOperationException("Error: can not normalize vector, the vector length is zero.");
             }
@@ -158,16 +152,12 @@ namespace SideScrollerGame.Sim.Math {
             var lValue = (long)m_X.m_Value * m_X.m_Value + (long)m_Y.m_Value * m_Y.m_Value + (long)m_Z.m_Value * m_Z.m_Value;
             var rValue = (long)length.m_Value * length.m_Value;
 
-            var result = lValue.CompareTo(rValue);
-
-            return result;
+            return lValue.CompareTo(rValue);
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public long LengthSquaredLong() {
-            var lValue = (long)m_X.m_Value * m_X.m_Value + (long)m_Y.m_Value * m_Y.m_Value + (long)m_Z.m_Value * m_Z.m_Value;
-
-            return lValue;
+            return (long)m_X.m_Value * m_X.m_Value + (long)m_Y.m_Value * m_Y.m_Value + (long)m_Z.m_Value * m_Z.m_Value;
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -175,19 +165,17 @@ namespace SideScrollerGame.Sim.Math {
             var lValue = (long)m_X.m_Value * m_X.m_Value + (long)m_Y.m_Value * m_Y.m_Value + (long)m_Z.m_Value * m_Z.m_Value;
             var rValue = (long)other.m_X.m_Value * other.m_X.m_Value + (long)other.m_Y.m_Value * other.m_Y.m_Value + (long)other.m_Z.m_Value * other.m_Z.m_Value;
 
-            var result = lValue.CompareTo(rValue);
-
-            return result;
+            return lValue.CompareTo(rValue);
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public void Normalize() {
-            var num = Length();
+            var length = Length();
 
-            if (!num.IsZero()) {
-                m_X = m_X / num;
-                m_Y = m_Y / num;
-                m_Z = m_Z / num;
+            if (!length.IsZero()) {
+                m_X = m_X / length;
+                m_Y = m_Y / length;
+                m_Z = m_Z / length;
             } else {
                 throw new Exception("Error: can not normalize vector, the vector length is zero.");
             }
@@ -270,21 +258,21 @@ namespace SideScrollerGame.Sim.Math {
         
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static SFixPointVector3 Transform(SFixPointVector3 value, SFixPointQuaternion rotation) {
-            FixPoint16 num1 = rotation.m_X + rotation.m_X;
-            FixPoint16 num2 = rotation.m_Y + rotation.m_Y;
-            FixPoint16 num3 = rotation.m_Z + rotation.m_Z;
-            FixPoint16 num4 = rotation.m_W * num1;
-            FixPoint16 num5 = rotation.m_W * num2;
-            FixPoint16 num6 = rotation.m_W * num3;
-            FixPoint16 num7 = rotation.m_X * num1;
-            FixPoint16 num8 = rotation.m_X * num2;
-            FixPoint16 num9 = rotation.m_X * num3;
-            FixPoint16 num10 = rotation.m_Y * num2;
-            FixPoint16 num11 = rotation.m_Y * num3;
-            FixPoint16 num12 = rotation.m_Z * num3;
-            return new SFixPointVector3(value.m_X * ((FixPoint16)1 - num10 - num12) + value.m_Y * (num8 - num6) + value.m_Z * (num9 + num5),
-                                        value.m_X * (num8 + num6) + value.m_Y * ((FixPoint16)1 - num7 - num12) + value.m_Z * (num11 - num4),
-                                        value.m_X * (num9 - num5) + value.m_Y * (num11 + num4) + value.m_Z * ((FixPoint16)1 - num7 - num10));
+            FixPoint16 x2 = rotation.m_X + rotation.m_X;
+            FixPoint16 y2 = rotation.m_Y + rotation.m_Y;
+            FixPoint16 z2 = rotation.m_Z + rotation.m_Z;
+            FixPoint16 wx2 = rotation.m_W * x2;
+            FixPoint16 wy2 = rotation.m_W * y2;
+            FixPoint16 wz2 = rotation.m_W * z2;
+            FixPoint16 xx2 = rotation.m_X * x2;
+            FixPoint16 xy2 = rotation.m_X * y2;
+            FixPoint16 xz2 = rotation.m_X * z2;
+            FixPoint16 yy2 = rotation.m_Y * y2;
+            FixPoint16 yz2 = rotation.m_Y * z2;
+            FixPoint16 zz2 = rotation.m_Z * z2;
+            return new SFixPointVector3(value.m_X * (FixPoint16.One - yy2 - zz2) + value.m_Y * (xy2 - wz2) + value.m_Z * (xz2 + wy2),
+                                        value.m_X * (xy2 + wz2) + value.m_Y * (FixPoint16.One - xx2 - zz2) + value.m_Z * (yz2 - wx2),
+                                        value.m_X * (xz2 - wy2) + value.m_Y * (yz2 + wx2) + value.m_Z * (FixPoint16.One - xx2 - yy2));
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -297,9 +285,7 @@ namespace SideScrollerGame.Sim.Math {
             var lValue = (long)value.m_X.m_Value * value.m_X.m_Value + (long)value.m_Y.m_Value * value.m_Y.m_Value + (long)value.m_Z.m_Value * value.m_Z.m_Value;
             var rValue = (long)fLength.m_Value * fLength.m_Value;
 
-            var result = lValue.CompareTo(rValue);
-
-            return result;
+            return lValue.CompareTo(rValue);
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -307,9 +293,7 @@ namespace SideScrollerGame.Sim.Math {
             var lValue = (long)value1.m_X.m_Value * value1.m_X.m_Value + (long)value1.m_Y.m_Value * value1.m_Y.m_Value + (long)value1.m_Z.m_Value * value1.m_Z.m_Value;
             var rValue = (long)value2.m_X.m_Value * value2.m_X.m_Value + (long)value2.m_Y.m_Value * value2.m_Y.m_Value + (long)value2.m_Z.m_Value * value2.m_Z.m_Value;
 
-            var result = lValue.CompareTo(rValue);
-
-            return result;
+            return lValue.CompareTo(rValue);
         }
         
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -336,9 +320,7 @@ namespace SideScrollerGame.Sim.Math {
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static FixPoint16 Dot(SFixPointVector3 left, SFixPointVector3 right) {
-            var result = left.m_X * right.m_X + left.m_Y * right.m_Y + left.m_Z * right.m_Z;
-
-            return result;
+            return left.m_X * right.m_X + left.m_Y * right.m_Y + left.m_Z * right.m_Z;
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -352,9 +334,7 @@ namespace SideScrollerGame.Sim.Math {
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static int DotSign(SFixPointVector3 left, SFixPointVector3 right) {
-            var result = ((long)left.m_X.m_Value * right.m_X.m_Value + (long)left.m_Y.m_Value * right.m_Y.m_Value + (long)left.m_Z.m_Value * right.m_Z.m_Value).CompareTo(0L);
-
-            return result;
+            return ((long)left.m_X.m_Value * right.m_X.m_Value + (long)left.m_Y.m_Value * right.m_Y.m_Value + (long)left.m_Z.m_Value * right.m_Z.m_Value).CompareTo(0L);
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -465,15 +445,10 @@ namespace SideScrollerGame.Sim.Math {
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static SFixPointVector3 Project(SFixPointVector3 projected, SFixPointVector3 projectionTarget) {
-            SFixPointVector3 result;
-
             var upper = Dot(projected, projectionTarget);
             var len = projectionTarget.Length();
-            var unkn = (upper / (len * len));
 
-            result = projectionTarget * unkn;
-
-            return result;
+            return projectionTarget * (upper / (len * len));
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -507,10 +482,10 @@ namespace SideScrollerGame.Sim.Math {
         }
 
         public static SFixPointVector3 SmoothStep(SFixPointVector3 value1, SFixPointVector3 value2, FixPoint16 amount) {
-            FixPoint16 num = FixPoint16.Max((FixPoint16)0, FixPoint16.Min((FixPoint16)1, amount));
-            num = num * num * ((FixPoint16)3 - (FixPoint16)2 * num);
+            FixPoint16 smoothAmount = FixPoint16.Max(FixPoint16.Zero, FixPoint16.Min(FixPoint16.One, amount));
+            smoothAmount = smoothAmount * smoothAmount * ((FixPoint16)3 - (FixPoint16)2 * smoothAmount);
 
-            return Lerp(value1, value2, num);
+            return Lerp(value1, value2, smoothAmount);
         }
 
         public static SFixPointVector3 Barycentric(SFixPointVector3 value1, SFixPointVector3 value2, SFixPointVector3 value3, FixPoint16 amount1, FixPoint16 amount2) {
