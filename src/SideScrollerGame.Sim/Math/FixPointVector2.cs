@@ -19,8 +19,8 @@ namespace SideScrollerGame.Sim.Math
         [MethodImpl( MethodImplOptions.AggressiveInlining )]
         public FixPointVector2( int x, int y )
         {
-            m_X = ( FixPoint16 ) x;
-            m_Y = ( FixPoint16 ) y;
+            m_X = x;
+            m_Y = y;
         }
 
         [MethodImpl( MethodImplOptions.AggressiveInlining )]
@@ -39,8 +39,8 @@ namespace SideScrollerGame.Sim.Math
         [MethodImpl( MethodImplOptions.AggressiveInlining )]
         public FixPointVector2( IntVector2 coord )
         {
-            m_X = ( FixPoint16 ) coord.X;
-            m_Y = ( FixPoint16 ) coord.Y;
+            m_X = coord.X;
+            m_Y = coord.Y;
         }
 
         [MethodImpl( MethodImplOptions.AggressiveInlining )]
@@ -123,12 +123,11 @@ namespace SideScrollerGame.Sim.Math
             [MethodImpl( MethodImplOptions.AggressiveInlining )]
             get
             {
-                FixPoint16 num = Length();
+                FixPoint16 length = Length();
 
-                if ( !num.IsZero() )
+                if ( !length.IsZero() )
                 {
-                    FixPointVector2 result = new FixPointVector2( (m_X / num), ( m_Y / num ) );
-                    return result;
+                    return new FixPointVector2( m_X / length, m_Y / length );
                 }
                 else
                     throw new InvalidOperationException("Error: can not normalize vector, the vector length is zero.");
@@ -166,12 +165,12 @@ namespace SideScrollerGame.Sim.Math
         [MethodImpl( MethodImplOptions.AggressiveInlining )]
         public void Normalize()
         {
-            FixPoint16 num = Length();
+            FixPoint16 length = Length();
 
-            if ( !num.IsZero() )
+            if ( !length.IsZero() )
             {
-                m_X /= num;
-                m_Y /= num;
+                m_X /= length;
+                m_Y /= length;
             }
             else
             {
@@ -192,14 +191,12 @@ namespace SideScrollerGame.Sim.Math
             m_Y += value;
         }
 
-#pragma warning disable 0109
         [MethodImpl( MethodImplOptions.AggressiveInlining )]
-        public new void Add( FixPointVector2 other )
+        public void Add( FixPointVector2 other )
         {
             m_X += other.m_X;
             m_Y += other.m_Y;
         }
-#pragma warning restore 0109
 
         [MethodImpl( MethodImplOptions.AggressiveInlining )]
         public void Subtract( FixPoint16 value )
@@ -208,14 +205,12 @@ namespace SideScrollerGame.Sim.Math
             m_Y -= value;
         }
 
-#pragma warning disable 0109
         [MethodImpl( MethodImplOptions.AggressiveInlining )]
-        public new void Subtract( FixPointVector2 other )
+        public void Subtract( FixPointVector2 other )
         {
             m_X -= other.m_X;
             m_Y -= other.m_Y;
         }
-#pragma warning restore 0109
 
         [MethodImpl( MethodImplOptions.AggressiveInlining )]
         public void Multiply( FixPoint16 scalar )
@@ -393,10 +388,10 @@ namespace SideScrollerGame.Sim.Math
 
         public static FixPoint16 Angle( FixPointVector2 value1, FixPointVector2 value2 )
         {
-            FixPoint16 num = FixPoint16.Atan2( value2.m_Y, value2.m_X ) - FixPoint16.Atan2( value1.m_Y, value1.m_X );
-            if ( num <= FixPoint16.MinusPi )
-                return num + FixPoint16.TwoPi;
-            return num > FixPoint16.Pi ? num - FixPoint16.TwoPi : num;
+            FixPoint16 difference = FixPoint16.Atan2( value2.m_Y, value2.m_X ) - FixPoint16.Atan2( value1.m_Y, value1.m_X );
+            if ( difference <= FixPoint16.MinusPi )
+                return difference + FixPoint16.TwoPi;
+            return difference > FixPoint16.Pi ? difference - FixPoint16.TwoPi : difference;
         }
 
         [MethodImpl( MethodImplOptions.AggressiveInlining )]
@@ -448,8 +443,8 @@ namespace SideScrollerGame.Sim.Math
         [MethodImpl( MethodImplOptions.AggressiveInlining )]
         public static FixPoint16Long CrossLong( FixPointVector2 left, FixPointVector2 right )
         {
-            return new FixPoint16Long( ( FixPoint16Long )left.m_X ) * new FixPoint16Long( ( FixPoint16Long )right.m_Y ) -
-                   new FixPoint16Long( ( FixPoint16Long )left.m_Y ) * new FixPoint16Long( ( FixPoint16Long )right.m_X );
+            return ( FixPoint16Long )left.m_X * ( FixPoint16Long )right.m_Y -
+                   ( FixPoint16Long )left.m_Y * ( FixPoint16Long )right.m_X;
         }
 
         [MethodImpl( MethodImplOptions.AggressiveInlining )]
@@ -625,8 +620,8 @@ namespace SideScrollerGame.Sim.Math
         [MethodImpl( MethodImplOptions.AggressiveInlining )]
         public static FixPointVector2 SmoothStep( FixPointVector2 value1, FixPointVector2 value2, FixPoint16 amount )
         {
-            FixPointVector2 index = Saturate( ( new FixPointVector2( amount, amount ) - value1 ) / ( value2 - value1 ) );
-            return index * index * ( new FixPointVector2( new FixPoint16( 3 ), new FixPoint16( 3 ) ) - index * ( FixPoint16 )2 );
+            FixPointVector2 fraction = Saturate( ( new FixPointVector2( amount, amount ) - value1 ) / ( value2 - value1 ) );
+            return fraction * fraction * ( new FixPointVector2( new FixPoint16( 3 ), new FixPoint16( 3 ) ) - fraction * ( FixPoint16 )2 );
         }
 
         [MethodImpl( MethodImplOptions.AggressiveInlining )]
@@ -654,7 +649,7 @@ namespace SideScrollerGame.Sim.Math
             FixPoint16 denom = d00 * d11 - d01 * d01;
             v = ( d11 * d20 - d01 * d21 ) / denom;
             w = ( d00 * d21 - d01 * d20 ) / denom;
-            u = (FixPoint16)1 - v - w;
+            u = FixPoint16.One - v - w;
         }
 
         [MethodImpl( MethodImplOptions.AggressiveInlining )]
@@ -768,10 +763,10 @@ namespace SideScrollerGame.Sim.Math
         [MethodImpl( MethodImplOptions.AggressiveInlining )]
         public static FixPointVector2 operator *( FixPointVector2 left, FixPoint16 right )
         {
-            FixPointVector2 result2;
-            result2.m_X = left.m_X * right;
-            result2.m_Y = left.m_Y * right;
-            return result2;
+            FixPointVector2 result;
+            result.m_X = left.m_X * right;
+            result.m_Y = left.m_Y * right;
+            return result;
         }
         
         [MethodImpl( MethodImplOptions.AggressiveInlining )]
