@@ -158,9 +158,9 @@ namespace SideScrollerGame.Sim.Math
                 throw new ArithmeticException("Double to FixPoint argument out of range: " + value);
             }
             if (value <= 0)
-                m_Value = (int)((value * (double)c_Multiplier) - 0.5);
+                m_Value = (int)((value * c_Multiplier) - 0.5);
             else
-                m_Value = (int)((value * (double)c_Multiplier) + 0.5);
+                m_Value = (int)((value * c_Multiplier) + 0.5);
         }
 
         public FixPoint16(float value)
@@ -422,8 +422,7 @@ namespace SideScrollerGame.Sim.Math
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public readonly short ToShort()
         {
-            var iVal = ToInt();
-            return (short)iVal;
+            return (short)ToInt();
         }
         #endregion Conversion methods
 
@@ -487,13 +486,13 @@ namespace SideScrollerGame.Sim.Math
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public readonly double ToDouble()
         {
-            return c_Divisor * (double)m_Value;
+            return c_Divisor * m_Value;
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public readonly float ToFloat()
         {
-            return c_DivisorFloat * (float)m_Value;
+            return c_DivisorFloat * m_Value;
         }
 
         public override readonly string ToString()
@@ -713,19 +712,19 @@ namespace SideScrollerGame.Sim.Math
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static FixPoint16 Floor(FixPoint16 value)
         {
-            return (FixPoint16)value.ToIntFloor();
+            return value.ToIntFloor();
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static FixPoint16 Ceil(FixPoint16 value)
         {
-            return (FixPoint16)value.ToIntCeil();
+            return value.ToIntCeil();
         }
         
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static FixPoint16 Round(FixPoint16 value)
         {
-            return (FixPoint16)value.ToIntRound();
+            return value.ToIntRound();
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -793,8 +792,7 @@ namespace SideScrollerGame.Sim.Math
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static bool Equal(FixPoint16 a, FixPoint16 b, FixPoint16 threshold)
         {
-            var tmp = Abs(a - b);
-            return tmp <= threshold;
+            return Abs(a - b) <= threshold;
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
@@ -997,13 +995,13 @@ namespace SideScrollerGame.Sim.Math
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static FixPoint16 AngleDifference(FixPoint16 a, FixPoint16 b)
         {
-            var tmp = b.m_Value - a.m_Value & c_FractionMask;
-            if (tmp > Pi.m_Value)
+            var difference = b.m_Value - a.m_Value & c_FractionMask;
+            if (difference > Pi.m_Value)
             {
-                tmp -= TwoPi.m_Value;
+                difference -= TwoPi.m_Value;
             }
 
-            return new FixPoint16 { m_Value = tmp };
+            return new FixPoint16 { m_Value = difference };
         }
 
         /// <summary>
@@ -1012,8 +1010,7 @@ namespace SideScrollerGame.Sim.Math
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
         public static FixPoint16 AngleDifferencePositive(FixPoint16 a, FixPoint16 b)
         {
-            var tmp = b.m_Value - a.m_Value & c_FractionMask;
-            return new FixPoint16 { m_Value = tmp };
+            return new FixPoint16 { m_Value = b.m_Value - a.m_Value & c_FractionMask };
         }
 
         /// <summary>
