@@ -232,20 +232,20 @@ namespace SideScrollerGame.Sim.Math
       {
         throw new ArithmeticException("Divison by zero");
       }
-      Int128 _long;
+      Int128 _quotient;
       if ((a.m_Value & long.MinValue) == (b.m_Value & long.MinValue))
       {
-        _long = (((Int128)a.m_Value << c_Shift) + (b.m_Value / 2)) / b.m_Value;
+        _quotient = (((Int128)a.m_Value << c_Shift) + (b.m_Value / 2)) / b.m_Value;
       }
       else
       {
-        _long = (((Int128)a.m_Value << c_Shift) - (b.m_Value / 2)) / b.m_Value;
+        _quotient = (((Int128)a.m_Value << c_Shift) - (b.m_Value / 2)) / b.m_Value;
       }
-      if (_long < long.MinValue || _long > long.MaxValue)
+      if (_quotient < long.MinValue || _quotient > long.MaxValue)
       {
-        throw new ArithmeticException($"Division result out of range: {_long}");
+        throw new ArithmeticException($"Division result out of range: {_quotient}");
       }
-      return new FixPoint16Long { m_Value = (long)_long };
+      return new FixPoint16Long { m_Value = (long)_quotient };
     }
 
     public static FixPoint16Long operator -(FixPoint16Long a)
@@ -321,17 +321,17 @@ namespace SideScrollerGame.Sim.Math
 
     public static FixPoint16Long Floor(FixPoint16Long value)
     {
-      return (FixPoint16Long)value.ToLongFloor();
+      return value.ToLongFloor();
     }
 
     public static FixPoint16Long Ceil(FixPoint16Long value)
     {
-      return (FixPoint16Long)value.ToLongCeil();
+      return value.ToLongCeil();
     }
 
     public static FixPoint16Long Round(FixPoint16Long value)
     {
-      return (FixPoint16Long)value.ToLongRound();
+      return value.ToLongRound();
     }
 
     public static int Sign(FixPoint16Long value)

@@ -10,8 +10,8 @@ namespace SideScrollerGame.Sim.Math
       var _direction = segmentEnd - segmentStart;
       var _point = point - segmentStart;
 
-      long _length = FixPointVector2.DotLong(_direction, _direction);
-      if (_length == 0)
+      long _lengthSquared = FixPointVector2.DotLong(_direction, _direction);
+      if (_lengthSquared == 0)
       {
         return FixPointVector2.DotLong(_point, _point);
       }
@@ -23,13 +23,13 @@ namespace SideScrollerGame.Sim.Math
       }
 
       FixPointVector2 _distance;
-      if (_t >= _length)
+      if (_t >= _lengthSquared)
       {
         _distance = point - segmentEnd;
       }
       else
       {
-        _distance = _point - _direction * FixPoint16.FromRational(_t, _length);
+        _distance = _point - _direction * FixPoint16.FromRational(_t, _lengthSquared);
       }
 
       return FixPointVector2.DotLong(_distance, _distance);
@@ -59,21 +59,21 @@ namespace SideScrollerGame.Sim.Math
 
       var _t = ((FixPoint16Long)_direction2.m_X * (FixPoint16Long)(line1Start.m_Y - line2Start.m_Y) - (FixPoint16Long)_direction2.m_Y * (FixPoint16Long)(line1Start.m_X - line2Start.m_X)) / _denominator;
 
-      var s = (FixPoint16Long)line1Start.m_X + _t * (FixPoint16Long)_direction1.m_X;
-      var u = (FixPoint16Long)line1Start.m_Y + _t * (FixPoint16Long)_direction1.m_Y;
+      var _x = (FixPoint16Long)line1Start.m_X + _t * (FixPoint16Long)_direction1.m_X;
+      var _y = (FixPoint16Long)line1Start.m_Y + _t * (FixPoint16Long)_direction1.m_Y;
 
-      if (s.m_Value > s_LineIntersectionMax || s.m_Value < s_LineIntersectionMin || u.m_Value > s_LineIntersectionMax || u.m_Value < s_LineIntersectionMin)
+      if (_x.m_Value > s_LineIntersectionMax || _x.m_Value < s_LineIntersectionMin || _y.m_Value > s_LineIntersectionMax || _y.m_Value < s_LineIntersectionMin)
       {
         return false;
       }
 
-      intersectionPoint = new FixPointVector2(FixPoint16.FromValue(s.m_Value), FixPoint16.FromValue(u.m_Value));
+      intersectionPoint = new FixPointVector2(FixPoint16.FromValue(_x.m_Value), FixPoint16.FromValue(_y.m_Value));
       return true;
     }
 
     public static FixPoint16 MultiplyClamped(FixPoint16 a, FixPoint16 b)
     {
-      var _product = ((long)a.m_Value * (long)b.m_Value + 32768) >> 16;
+      var _product = ((long)a.m_Value * (long)b.m_Value + FixPoint16.c_Half) >> FixPoint16.c_Shift;
       if (_product < int.MinValue) _product = int.MinValue;
       else if (_product > int.MaxValue) _product = int.MaxValue;
       return new FixPoint16 { m_Value = (int)_product };
