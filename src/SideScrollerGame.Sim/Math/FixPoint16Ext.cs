@@ -18,17 +18,17 @@ namespace SideScrollerGame.Sim.Math
                 if (enumerator.MoveNext())
                 {
                     long sum = selector(enumerator.Current).m_Value;
-                    int num = 1;
+                    int count = 1;
                     while (enumerator.MoveNext())
                     {
                         checked
                         {
                             sum += selector(enumerator.Current).m_Value;
                         }
-                        num++;
+                        count++;
                     }
                     
-                    return new FixPoint16() { m_Value = (int)(sum / num) };
+                    return new FixPoint16() { m_Value = (int)(sum / count) };
                 }
                 
                 return FixPoint16.Zero;

@@ -38,11 +38,11 @@ namespace SideScrollerGame.Sim.Math {
         }
 
         public int RandomizedRound(FixPoint16 value) {
-            int sy = value.ToIntFloor();
+            int result = value.ToIntFloor();
 
-            if (NextFixPoint16() < FixPoint16.Fract(value)) sy++;
+            if (NextFixPoint16() < FixPoint16.Fract(value)) result++;
 
-            return sy;
+            return result;
         }
 
         public uint Next(uint upperLimit) {
